@@ -13,11 +13,11 @@ namespace VistaSupporter
         {
             Microsoft.Win32.RegistryKey a = Microsoft.Win32.Registry.CurrentUser;
 
-            Microsoft.Win32.RegistryKey b = a.OpenSubKey("SOFTWARE", true);
-
-            Microsoft.Win32.RegistryKey c = b.CreateSubKey(@"Microsoft\Windows NT\CurrentVersion\AppCompatFlags\Layers");
-
-            c.SetValue(name, tovalue);
+            using (Microsoft.Win32.RegistryKey b = a.OpenSubKey("SOFTWARE", true))
+            using (Microsoft.Win32.RegistryKey c = b.CreateSubKey(@"Microsoft\Windows NT\CurrentVersion\AppCompatFlags\Layers"))
+            {
+                c.SetValue(name, tovalue);
+            }
         }
         static void Main(string[] args)
         {
