@@ -3,11 +3,11 @@
 # each run with HOME in a fresh temporary folder so that no real registry is touched.
 cd "$(dirname "$0")/.." || exit 1
 export LANG=C.UTF-8
-for p in 001_StartProcess 002_VistaSupporter stubs/SavMon; do
+for p in StartProcess VistaSupporter stubs/SavMon; do
   dotnet build -nologo -v q "$p" >/dev/null || { echo "build of $p failed"; echo "0 passed, 1 failed"; exit 1; }
 done
-VS=$PWD/002_VistaSupporter/bin/Debug/net48/VistaSupporter.exe
-SP=$PWD/001_StartProcess/bin/Debug/net48
+VS=$PWD/VistaSupporter/bin/Debug/net48/VistaSupporter.exe
+SP=$PWD/StartProcess/bin/Debug/net48
 passed=0 failed=0
 check() { if [ "$2" = "$3" ]; then passed=$((passed+1)); else failed=$((failed+1)); printf 'FAIL %s\n  got: %s\n  want: %s\n' "$1" "$2" "$3"; fi; }
 fresh() { export HOME=$(mktemp -d); cd "$HOME"; }
