@@ -9,14 +9,12 @@ namespace VistaSupporter
         /// full path and the data the compatibility layers, space separated. CreateSubKey opens the
         /// key if it exists.
         /// </summary>
-        private static void WTRegedit(string name, string tovalue)
+        private static void WriteLayers(string programPath, string layers)
         {
-            Microsoft.Win32.RegistryKey a = Microsoft.Win32.Registry.CurrentUser;
-
-            using (Microsoft.Win32.RegistryKey b = a.OpenSubKey("SOFTWARE", true))
-            using (Microsoft.Win32.RegistryKey c = b.CreateSubKey(@"Microsoft\Windows NT\CurrentVersion\AppCompatFlags\Layers"))
+            using (Microsoft.Win32.RegistryKey software = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("SOFTWARE", true))
+            using (Microsoft.Win32.RegistryKey layersKey = software.CreateSubKey(@"Microsoft\Windows NT\CurrentVersion\AppCompatFlags\Layers"))
             {
-                c.SetValue(name, tovalue);
+                layersKey.SetValue(programPath, layers);
             }
         }
         static void Main(string[] args)
@@ -35,9 +33,9 @@ namespace VistaSupporter
             try
             {
                 //写注册表
-                WTRegedit(@"C:\Program Files\DorroLor\Sav\Sav.exe", "WIN98 RUNASADMIN");
-                WTRegedit(@"C:\Program Files\DorroLor\Sav\SavMon.exe", "WIN98 RUNASADMIN");
-                WTRegedit(@"C:\Program Files\DorroLor\Sav\Update.exe", "WIN98 RUNASADMIN");
+                WriteLayers(@"C:\Program Files\DorroLor\Sav\Sav.exe", "WIN98 RUNASADMIN");
+                WriteLayers(@"C:\Program Files\DorroLor\Sav\SavMon.exe", "WIN98 RUNASADMIN");
+                WriteLayers(@"C:\Program Files\DorroLor\Sav\Update.exe", "WIN98 RUNASADMIN");
 
                 Console.WriteLine("启用支持成功！");
             }
